@@ -1,7 +1,7 @@
 // Stand-in for the application server that implements IKFdFactuWCF over net.tcp. It answers
 // from what each call brings: it holds no data, and every call but ProgramLogin needs a session
 // that has logged in. Object-typed slots are answered with strings, numbers or byte[], because
-// Mono's WCF does not carry an object[] there.
+// Mono's WCF does not carry an object[] there, nor a fault's text without exception details.
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
@@ -10,7 +10,7 @@ using KFdFactuBD.ServiceReference;
 
 namespace StandIn
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class KFdFactuWCF : IKFdFactuWCF
     {
         private string user, empresa, salidas;
