@@ -23,11 +23,17 @@ public class KFdFactuTests : IDisposable
         host.Close();
     }
 
-    int Login(string user)
+    void RestartHost()
+    {
+        host.Close();
+        host = StandIn.KFdFactuWCF.Host("localhost", Port);
+    }
+
+    void Login()
     {
         object data;
         string error;
-        return server.ProgramLogin(new object[] { user, "pw" }, out data, out error);
+        Assert.Equal(0, server.ProgramLogin(new object[] { "ana", "pw" }, out data, out error));
     }
 
     string Records(object param)
@@ -53,7 +59,7 @@ public class KFdFactuTests : IDisposable
     [Fact]
     public void AppServerReadsConvertParamsAndReturnAnswers()
     {
-        Login("ana");
+        Login();
         Assert.Equal("1 Clientes|SELECT|1:5", Records(5));
         Assert.Equal("1 Clientes|SELECT|1:", Records(DBNull.Value));
         Assert.Equal("2 Clientes|SELECT|2:a,b", Records(new object[] { "a", "b" }));
@@ -66,7 +72,7 @@ public class KFdFactuTests : IDisposable
     [Fact]
     public void AppServerWritesReturnErrorsAndReachTheServer()
     {
-        Login("ana");
+        Login();
         int errors;
         object owner = null, param = "p";
         Assert.Equal(DBNull.Value, server.AS_ApplyUpdates("Clientes", new byte[] { 1 }, 0, out errors, ref owner));
@@ -80,7 +86,7 @@ public class KFdFactuTests : IDisposable
     [Fact]
     public void CustomRequestsSendDBNullAsOneEmptyString()
     {
-        Login("ana");
+        Login();
         object data;
         Assert.Equal("Cargos|1:", server.AS_DataRequest("Cargos", DBNull.Value));
         Assert.Equal(0, server.Generic(DBNull.Value, out data));
@@ -90,7 +96,7 @@ public class KFdFactuTests : IDisposable
     [Fact]
     public void ServiceCallsCarryValuesAndResults()
     {
-        Login("ana");
+        Login();
         object data;
         string error;
         Assert.Equal(0, server.EjecutarSQL(new object[] { "SELECT 1" }, out data, out error));
@@ -112,17 +118,14 @@ public class KFdFactuTests : IDisposable
     [Fact]
     public void DroppedSessionIsRebuiltWithTheSavedLogin()
     {
-        Login("ana");
-        host.Close();
-        host = StandIn.KFdFactuWCF.Host("localhost", Port);
+        Login();
+        RestartHost();
         Assert.Equal("1 Clientes|SELECT|1:", Records(DBNull.Value));
-        host.Close();
-        host = StandIn.KFdFactuWCF.Host("localhost", Port);
+        RestartHost();
         object data;
         string error;
         Assert.Equal(0, server.EjecutarSQL(new object[] { "SELECT 1" }, out data, out error));
-        host.Close();
-        host = StandIn.KFdFactuWCF.Host("localhost", Port);
+        RestartHost();
         object param = "p", owner = null;
         Assert.Throws<COMException>(() => server.AS_Execute("Clientes", "UPDATE", ref param, ref owner));
     }
