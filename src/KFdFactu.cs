@@ -92,10 +92,9 @@ namespace KFdFactuBD
                 InicializaServer(); object objRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return (objRes == null) ? DBNull.Value : objRes;
             }
-            catch (TimeoutException)
+            catch (TimeoutException tex)
             {
-                InicializaServer(); object objRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return (objRes == null) ? DBNull.Value : objRes;
+                throw new COMException(tex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -310,13 +309,15 @@ namespace KFdFactuBD
 
         /// <summary>
         /// Stores the two address values so InicializaServer can rebuild the channel later. It
-        /// creates a new channel each time, and the old one is neither closed nor aborted here.
+        /// creates a new channel each time and then aborts the old one.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            IClientChannel old = (IClientChannel)com;
             com = new ServiceWrapper<IKFdFactuWCF>(valueA, valueB).Channel;
+            if (old != null) old.Abort();
 
           
         }
@@ -347,13 +348,13 @@ namespace KFdFactuBD
             {
                 p_data_out = (object)0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = (object)0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -577,14 +578,9 @@ namespace KFdFactuBD
 
                 return iRes;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
-                InicializaServer();
-                TmpIN = (object[])pDataIN;
-                int iRes = com.EjecutarSQL(TmpIN, out TmpOut, out pStError);
-                pDataOUT = (object)TmpOut;
-
-                return iRes;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

@@ -2,9 +2,40 @@ using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
 using System.Text;
+using System.Threading;
 using KFdFactuBD;
+using KFdFactuBD.ServiceReference;
 using Xunit;
+
+// Holds back the replies to one action for two seconds and counts them.
+class SlowReplies : IServiceBehavior, IDispatchMessageInspector
+{
+    public string Action;
+    public int Count;
+
+    public void AddBindingParameters(ServiceDescription description, ServiceHostBase host, System.Collections.ObjectModel.Collection<ServiceEndpoint> endpoints, BindingParameterCollection parameters) { }
+    public void Validate(ServiceDescription description, ServiceHostBase host) { }
+
+    public void ApplyDispatchBehavior(ServiceDescription description, ServiceHostBase host)
+    {
+        foreach (ChannelDispatcher cd in host.ChannelDispatchers)
+            foreach (EndpointDispatcher ed in cd.Endpoints) ed.DispatchRuntime.MessageInspectors.Add(this);
+    }
+
+    public object AfterReceiveRequest(ref Message request, IClientChannel channel, InstanceContext instanceContext)
+    {
+        return request.Headers.Action;
+    }
+
+    public void BeforeSendReply(ref Message reply, object action)
+    {
+        if (("http://kactus/IKFdFactuWCF/" + Action).Equals(action)) { Count++; Thread.Sleep(2000); }
+    }
+}
 
 public class KFdFactuTests : IDisposable
 {
@@ -27,6 +58,28 @@ public class KFdFactuTests : IDisposable
     {
         host.Close();
         host = StandIn.KFdFactuWCF.Host("localhost", Port);
+    }
+
+    IClientChannel Channel()
+    {
+        return (IClientChannel)typeof(KFdFactu).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+    }
+
+    // Moves the server to a stand-in on port 8735 whose replies to action come after the
+    // channel's one-second timeout, and returns how many of those calls reached it.
+    int TimedOutCalls(string action, Action call)
+    {
+        SlowReplies slow = new SlowReplies { Action = action };
+        ServiceHost sh = new ServiceHost(typeof(StandIn.KFdFactuWCF));
+        sh.AddServiceEndpoint(typeof(IKFdFactuWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:8735/KFdFactuWCF");
+        sh.Description.Behaviors.Add(slow);
+        sh.Open();
+        server.Set_Appserver("localhost", "8735");
+        Login();
+        Channel().OperationTimeout = TimeSpan.FromSeconds(1);
+        try { Assert.Throws<COMException>(call); }
+        finally { sh.Close(); }
+        return slow.Count;
     }
 
     void Login()
@@ -54,6 +107,8 @@ public class KFdFactuTests : IDisposable
         Assert.Equal("User and password are required", error);
         Assert.Equal(0, server.ProgramLogin(new object[] { "ana", "pw" }, out data, out error));
         Assert.Equal(new object[] { "ana" }, data);
+        host.Close();
+        Assert.Equal(1, server.ProgramLogin(new object[] { "ana", "pw" }, out data, out error));
     }
 
     [Fact]
@@ -81,6 +136,7 @@ public class KFdFactuTests : IDisposable
         Assert.Equal(1, errors);
         server.AS_Execute("Clientes", "UPDATE", ref param, ref owner);
         Assert.Equal("Clientes|UPDATE|p", owner);
+        Assert.Equal(1, TimedOutCalls("AS_ApplyUpdates", () => server.AS_ApplyUpdates("Clientes", new byte[] { 1 }, 0, out errors, ref owner)));
     }
 
     [Fact]
@@ -107,6 +163,7 @@ public class KFdFactuTests : IDisposable
         server.BuscarPathProgramaArreglo(new object[] { "p1", "p2" }, "x", "A", "ana", out data);
         Assert.Equal(new object[] { "2:p1,p2", "x", "A", "ana", "1:01", "NM100" }, data);
         Assert.Equal(3, server.GenerarRMT(new object[] { 1, 2, 3 }));
+        Assert.Equal(1, TimedOutCalls("EjecutarSQL", () => server.EjecutarSQL(new object[] { "SELECT 1" }, out data, out error)));
     }
 
     [Fact]
@@ -122,10 +179,6 @@ public class KFdFactuTests : IDisposable
         RestartHost();
         Assert.Equal("1 Clientes|SELECT|1:", Records(DBNull.Value));
         RestartHost();
-        object data;
-        string error;
-        Assert.Equal(0, server.EjecutarSQL(new object[] { "SELECT 1" }, out data, out error));
-        RestartHost();
         object param = "p", owner = null;
         Assert.Throws<COMException>(() => server.AS_Execute("Clientes", "UPDATE", ref param, ref owner));
     }
@@ -134,7 +187,6 @@ public class KFdFactuTests : IDisposable
     public void DisposeClosesTheChannel()
     {
         server.Dispose();
-        var channel = (IClientChannel)typeof(KFdFactu).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
-        Assert.Equal(CommunicationState.Closed, channel.State);
+        Assert.Equal(CommunicationState.Closed, Channel().State);
     }
 }
