@@ -14,7 +14,7 @@ namespace KFdFactuBD
     [ComVisible(true), Guid("956307CC-289C-4ECB-A8EE-AF43FF2FC2BF")]
     public interface IKFdFactu
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         Int32 ProgramLogin(object p_data_in, out object p_data_out, out String p_txtError);
         Int32 Generic(object pDataIN, out object pDataOUT);
         System.DateTime BuscarFechaServidor();
@@ -41,8 +41,8 @@ namespace KFdFactuBD
         private Object g_data_in;
         private Object g_data_out;
         private String g_Txterror;
-        private String g_valueA;
-        private String g_valueB;
+        private String g_host;
+        private String g_port;
 
         /// <summary>
         /// Rebuilds the proxy and replays the last login. Set_Appserver must run first because it
@@ -51,7 +51,7 @@ namespace KFdFactuBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // If g_data_in was never set, this is a login with null input. The cast in
             // ProgramLogin lets null through, and what happens next is up to the service.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -311,12 +311,12 @@ namespace KFdFactuBD
         /// Stores the two address values so InicializaServer can rebuild the channel later. It
         /// creates a new channel each time and then aborts the old one.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             IClientChannel old = (IClientChannel)com;
-            com = new ServiceWrapper<IKFdFactuWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKFdFactuWCF>(host, port).Channel;
             if (old != null) old.Abort();
 
           
