@@ -89,7 +89,8 @@ namespace KFdFactuBD
                 // InicializaServer rebuilds the channel from the saved address values and logs in
                 // again with the last login data, so the retry runs on a fresh session. This works
                 // only after Set_Appserver and ProgramLogin have both been called once.
-                InicializaServer(); object objRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                InicializaServer();
+                object objRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return (objRes == null) ? DBNull.Value : objRes;
             }
             catch (TimeoutException tex)
