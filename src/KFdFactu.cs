@@ -337,7 +337,7 @@ namespace KFdFactuBD
                 object[] TmOUT;
 
                 int iRes = com.ProgramLogin(TmIN,out TmOUT, out p_txtError);
-                p_data_out = (object)TmOUT;
+                p_data_out = TmOUT;
 
                 return iRes;
             }
@@ -347,13 +347,13 @@ namespace KFdFactuBD
             }
             catch (CommunicationException ex)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
                 return 1;
             }
             catch (TimeoutException ex)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
                 return 1;
             }
@@ -384,7 +384,7 @@ namespace KFdFactuBD
             {
                 object[] TmOUT;
                 int iRes = com.Generic(dataIN,out TmOUT);
-                pDataOUT = (object)TmOUT;
+                pDataOUT = TmOUT;
 
                 return iRes;
             }
@@ -411,9 +411,7 @@ namespace KFdFactuBD
         {
             try
             {
-                DateTime dtServer = com.BuscarFechaServidor();
-
-                return dtServer;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException ex)
             {
@@ -501,9 +499,7 @@ namespace KFdFactuBD
             {
                 object[] dataIN = (object[])pDataIN;
 
-                int intRes = com.GenerarRMT(dataIN);
-
-                return intRes;
+                return com.GenerarRMT(dataIN);
             }
             catch (FaultException ex)
             {
@@ -561,7 +557,7 @@ namespace KFdFactuBD
                 // block may not have completed if the exception came from the cast itself.
                 TmpIN = (object[])pDataIN;
                 int iRes = com.EjecutarSQL(TmpIN, out TmpOut, out pStError);
-                pDataOUT = (object)TmpOut;
+                pDataOUT = TmpOut;
 
                 return iRes;
             }
@@ -575,7 +571,7 @@ namespace KFdFactuBD
 
                 TmpIN = (object[])pDataIN;
                 int iRes = com.EjecutarSQL(TmpIN, out TmpOut, out pStError);
-                pDataOUT = (object)TmpOut;
+                pDataOUT = TmpOut;
 
                 return iRes;
             }
