@@ -8,7 +8,6 @@ using System.ServiceModel.Dispatcher;
 using System.Text;
 using System.Threading;
 using KFdFactuBD;
-using KFdFactuBD.ServiceReference;
 using Xunit;
 
 // Holds back the replies to one action for two seconds and counts them.
@@ -70,10 +69,7 @@ public class KFdFactuTests : IDisposable
     int TimedOutCalls(string action, Action call)
     {
         SlowReplies slow = new SlowReplies { Action = action };
-        ServiceHost sh = new ServiceHost(typeof(StandIn.KFdFactuWCF));
-        sh.AddServiceEndpoint(typeof(IKFdFactuWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:8735/KFdFactuWCF");
-        sh.Description.Behaviors.Add(slow);
-        sh.Open();
+        ServiceHost sh = StandIn.KFdFactuWCF.Host("localhost", "8735", slow);
         server.Set_Appserver("localhost", "8735");
         Login();
         Channel().OperationTimeout = TimeSpan.FromSeconds(1);

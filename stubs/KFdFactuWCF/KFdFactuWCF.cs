@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
+using System.ServiceModel.Description;
 using System.Text;
 using KFdFactuBD.ServiceReference;
 
@@ -16,10 +17,11 @@ namespace StandIn
         private string user, empresa, salidas;
         private readonly List<string> providers = new List<string>();
 
-        public static ServiceHost Host(string host, string port)
+        public static ServiceHost Host(string host, string port, params IServiceBehavior[] behaviors)
         {
             ServiceHost sh = new ServiceHost(typeof(KFdFactuWCF));
             sh.AddServiceEndpoint(typeof(IKFdFactuWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://" + host + ":" + port + "/KFdFactuWCF");
+            foreach (IServiceBehavior behavior in behaviors) sh.Description.Behaviors.Add(behavior);
             sh.Open();
             return sh;
         }
