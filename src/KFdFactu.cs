@@ -553,8 +553,8 @@ namespace KFdFactuBD
 
             try
             {
-                // On retry the input is cast again from pDataIN. The assignment inside the try
-                // block may not have completed if the exception came from the cast itself.
+                // On retry the input is cast again from pDataIN, as C# does not count TmpIN as
+                // assigned in a catch block. A failed cast ends in the last catch, not the retry.
                 TmpIN = (object[])pDataIN;
                 int iRes = com.EjecutarSQL(TmpIN, out TmpOut, out pStError);
                 pDataOUT = TmpOut;
